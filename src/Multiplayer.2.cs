@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using UnityAOT;
 using UnityPlugin;
-using XboxOneCommonImport;
 
 namespace Multiplayer
 {
