@@ -21,6 +21,32 @@ class Program
         Console.WriteLine("service configuration id: " + parsed.ServiceConfigurationId);
         Console.WriteLine("session template name: " + parsed.SessionTemplateName);
         Console.WriteLine("session name: " + parsed.SessionName);
+
+        // User 1 creates the session, joins it, sets a property, writes it and reads it back.
+        MultiplayerSession session = MultiplayerSession.Create(1, reference);
+        session.Join(null);
+        session.SetSessionCustomPropertyJson("greeting", "\"hello\"");
+        UnityAOT.GetObjectAsyncOp<MultiplayerSession> write = MultiplayerServiceManager.WriteSessionAsync(1, session, MultiplayerSessionWriteMode.UpdateOrCreateNew, null, null);
+        while (!write.IsComplete)
+        {
+            System.Threading.Thread.Sleep(1);
+        }
+        UnityAOT.GetObjectAsyncOp<MultiplayerSession> read = MultiplayerServiceManager.GetCurrentSessionAsync(1, reference, null);
+        while (!read.IsComplete)
+        {
+            System.Threading.Thread.Sleep(1);
+        }
+        if (!read.Success)
+        {
+            Console.Error.WriteLine("reading the session failed: 0x" + read.ResultCode.ToString("X8"));
+            return 1;
+        }
+        Console.WriteLine("change number: " + read.Result.ChangeNumber);
+        for (int i = 0; i < read.Result.Members.Length; i++)
+        {
+            Console.WriteLine("member: " + read.Result.Members[i].XboxUserId);
+        }
+        Console.WriteLine("properties: " + read.Result.SessionProperties.SessionCustomPropertiesJson);
         return 0;
     }
 }

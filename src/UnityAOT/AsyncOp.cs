@@ -113,14 +113,30 @@ namespace UnityAOT
             return (T)this;
         }
 
+        /// <summary>
+        /// Records the outcome and calls the callback; an exception from it is logged, not
+        /// rethrown.
+        /// </summary>
         protected void Finish(uint result)
         {
             ResultCode = result;
             IsComplete = true;
-            InvokeCallback();
+            try
+            {
+                InvokeCallback();
+            }
+            catch (Exception e)
+            {
+                LogException(UnityPlugin.Utils.FormatException(e));
+            }
         }
 
         protected abstract void InvokeCallback();
+
+        protected virtual void LogException(string message)
+        {
+            UnityPlugin.MultiplayerLog.LogCallbackException(message);
+        }
     }
 
     /// <summary>
@@ -146,17 +162,15 @@ namespace UnityAOT
 
         protected override void InvokeCallback()
         {
-            try
+            if (m_Callback != null)
             {
-                if (m_Callback != null)
-                {
-                    m_Callback(this);
-                }
+                m_Callback(this);
             }
-            catch (Exception e)
-            {
-                m_LogException(UnityPlugin.Utils.FormatException(e));
-            }
+        }
+
+        protected override void LogException(string message)
+        {
+            m_LogException(message);
         }
 
         [MonoPInvokeCallback(typeof(GenericActionCallback))]
@@ -207,16 +221,9 @@ namespace UnityAOT
 
         protected override void InvokeCallback()
         {
-            try
+            if (m_Callback != null)
             {
-                if (m_Callback != null)
-                {
-                    m_Callback(this);
-                }
-            }
-            catch (Exception e)
-            {
-                UnityPlugin.MultiplayerLog.LogCallbackException(UnityPlugin.Utils.FormatException(e));
+                m_Callback(this);
             }
         }
     }
