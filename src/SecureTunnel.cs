@@ -63,7 +63,7 @@ namespace Multiplayer
         {
             if (m_EventListenerToken != 0 || m_SecureDeviceAssociation != IntPtr.Zero)
             {
-                NetworkingManagerPlugin.NetworkingManager_CreateAssociationIncomingEvent_Dispose(m_EventListenerToken, m_SecureDeviceAssociation);
+                NetworkingManagerPlugin.NetworkingManager_CreateAssociationStateChangedEvent_Dispose(m_EventListenerToken, m_SecureDeviceAssociation);
                 m_EventListenerToken = 0;
             }
             // The cached remote address bytes belong to this tunnel. A pointer returned by

@@ -111,6 +111,9 @@ namespace Multiplayer.Tests
             MultiplayerSession session = SubscribedSession(22);
             RTAMultiplayer_LoseSubscriptions(22);
             Wait.Until(() => lost == 1);
+            // The helper enables the events again after the handlers, on the same thread as the
+            // completion below.
+            Wait.For(MultiplayerServiceManager.GetCurrentSessionAsync(22, session.SessionReference, null));
             Update(22, session);
             Wait.Until(() => lastChange == 2);
         }
