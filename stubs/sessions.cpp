@@ -210,7 +210,16 @@ SET_USER(SetCurrentUserMembersInGroup, COMMA List* l, m->inGroup.clear(); if (l)
 STR(MultiplayerSession, Branch, Session, self->branch)
 GET(MultiplayerSession, ChangeNumber, Session, uint64_t, self->changeNumber)
 GET(MultiplayerSession, CurrentUser, Session, void*, self->currentUser())
-GET(MultiplayerSession, DateOfNextTimer, Session, uint64_t, self->startTime)
+// The session's first timeout (in milliseconds) to run out, counted from its start; 0 without one.
+EXPORT uint64_t MultiplayerSession_DateOfNextTimer(Session* self)
+{
+    Lock g(mu);
+    const Constants& c = self->constants;
+    int64_t first = 0;
+    for (int64_t t : {c.reservationTimeout, c.inactiveTimeout, c.readyTimeout, c.emptyTimeout})
+        if (t > 0 && (first == 0 || t < first)) first = t;
+    return first && self->startTime ? self->startTime + (uint64_t)first * 10000 : 0;
+}
 STR(MultiplayerSession, ETag, Session, self->etag)
 GET(MultiplayerSession, HostCandidates, Session, void*, listOf(self->hostCandidates))
 GET(MultiplayerSession, InitializationStage, Session, uint32_t, self->initializationStage)

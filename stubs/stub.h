@@ -7,7 +7,7 @@
 // on one worker thread, in the order they were posted, without that mutex held.
 //
 // The userId rule: every userId above 0 is a signed-in local user, and its xbox user id is the
-// decimal text of 2814600000000000 + userId.
+// decimal text of 2814600000000000 + userId. A member's gamertag is "Player " and its xbox user id.
 #pragma once
 #include <cstdint>
 #include <functional>
