@@ -165,6 +165,7 @@ namespace Multiplayer.Tests
                 Wait.For(Party.AddLocalUsersAsync(41, new[] { 41 }, null));
                 Assert.False(PartyChat.IsPartyChatActive());
                 Wait.For(Party.AddLocalUsersAsync(42, new[] { 42 }, null));
+                Assert.Equal("2814600000000042", Last<PartyRosterChangedEventArgs>().AddedMembers[0]);
                 Assert.True(PartyChat.IsPartyChatActive());
                 Wait.Until(() => { lock (active) return active.Count == 1 && active[0]; });
                 Assert.Equal(2u, changedView.Members.Length);
