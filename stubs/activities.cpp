@@ -143,12 +143,7 @@ EXPORT int32_t MultiplayerActivityDetails_Closed(ActivityDetails* self) { Lock g
 EXPORT const char16_t* MultiplayerActivityDetails_HandleId(ActivityDetails* self) { return keep(self->handleId); }
 EXPORT uint32_t MultiplayerActivityDetails_JoinRestriction(ActivityDetails* self) { Lock g(mu); return self->session->properties.joinRestriction; }
 EXPORT uint32_t MultiplayerActivityDetails_MaxMembersCount(ActivityDetails* self) { Lock g(mu); return self->session->constants.maxMembers; }
-EXPORT uint32_t MultiplayerActivityDetails_MembersCount(ActivityDetails* self)
-{
-    Lock g(mu);
-    auto& v = self->session->members;
-    return (uint32_t)std::count_if(v.begin(), v.end(), [](Member* m) { return m->status != 0; });
-}
+EXPORT uint32_t MultiplayerActivityDetails_MembersCount(ActivityDetails* self) { Lock g(mu); return self->session->membersAccepted(); }
 EXPORT const char16_t* MultiplayerActivityDetails_OwnerXboxUserId(ActivityDetails* self) { return keep(self->owner); }
 EXPORT void* MultiplayerActivityDetails_SessionReference(ActivityDetails* self) { return newRef(self->session->ref); }
 EXPORT uint32_t MultiplayerActivityDetails_TitleId(ActivityDetails* self)

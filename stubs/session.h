@@ -102,6 +102,9 @@ struct Session : Obj
 
     Member* currentUser() const;
     Member* member(const str& xuid) const;
+    // The members that are not reservations.
+    uint32_t membersAccepted() const;
+    bool isTurnOf(const Member* m) const;
     // A deep copy as seen by the user with this xbox user id.
     Session* clone(const str& asXuid) const;
 };

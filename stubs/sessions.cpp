@@ -29,6 +29,16 @@ Member* Session::currentUser() const
     return member(actingXuid);
 }
 
+uint32_t Session::membersAccepted() const
+{
+    return (uint32_t)std::count_if(members.begin(), members.end(), [](Member* m) { return m->status != 0; });
+}
+
+bool Session::isTurnOf(const Member* m) const
+{
+    return m && std::count(properties.turn.begin(), properties.turn.end(), m) > 0;
+}
+
 Session* Session::clone(const str& asXuid) const
 {
     Session* s = new Session(*this);
@@ -227,7 +237,7 @@ GET(MultiplayerSession, InitializingEpisode, Session, uint32_t, self->initializi
 GET(MultiplayerSession, InitializingStageStartTime, Session, uint64_t, self->stageStartTime)
 GET(MultiplayerSession, MatchmakingServer, Session, void*, &self->matchmaking)
 GET(MultiplayerSession, Members, Session, void*, listOf(self->members))
-GET(MultiplayerSession, MembersAccepted, Session, uint32_t, (uint32_t)std::count_if(self->members.begin(), self->members.end(), [](Member* m) { return m->status != 0; }))
+GET(MultiplayerSession, MembersAccepted, Session, uint32_t, self->membersAccepted())
 STR(MultiplayerSession, MultiplayerCorrelationId, Session, self->correlationId)
 STR(MultiplayerSession, ServersJson, Session, self->serversJson)
 GET(MultiplayerSession, SessionConstants, Session, void*, &self->constants)
@@ -254,7 +264,7 @@ GET(MultiplayerSessionMember, InitializationEpisode, Member, uint32_t, self->ini
 GET(MultiplayerSessionMember, InitializationFailureCause, Member, uint32_t, self->owner && self->owner->initializationStage == 5 ? 8 : 1)  // Episode or None
 GET(MultiplayerSessionMember, InitializeRequested, Member, int32_t, self->initializeRequested)
 GET(MultiplayerSessionMember, IsCurrentUser, Member, int32_t, self->isCurrentUser())
-GET(MultiplayerSessionMember, IsTurnAvailable, Member, int32_t, self->owner && std::count(self->owner->properties.turn.begin(), self->owner->properties.turn.end(), self) > 0)
+GET(MultiplayerSessionMember, IsTurnAvailable, Member, int32_t, self->owner && self->owner->isTurnOf(self))
 GET(MultiplayerSessionMember, JoinTime, Member, uint64_t, self->joinTime)
 STR(MultiplayerSessionMember, MatchmakingResultServerMeasurementsJson, Member, self->serverMeasurementsJson)
 STR(MultiplayerSessionMember, MemberCustomConstantsJson, Member, self->constantsJson)
@@ -500,8 +510,8 @@ struct States : Obj
     str xuid;
 };
 
-GET(MultiplayerSessionStates, AcceptedMemberCount, States, uint32_t, MultiplayerSession_MembersAccepted(self->session))
-GET(MultiplayerSessionStates, IsMyTurn, States, int32_t, [&] { Member* m = self->session->member(self->xuid); return m && std::count(self->session->properties.turn.begin(), self->session->properties.turn.end(), m) > 0; }())
+GET(MultiplayerSessionStates, AcceptedMemberCount, States, uint32_t, self->session->membersAccepted())
+GET(MultiplayerSessionStates, IsMyTurn, States, int32_t, self->session->isTurnOf(self->session->member(self->xuid)))
 GET(MultiplayerSessionStates, JoinRestriction, States, uint32_t, self->session->properties.joinRestriction)
 GET(MultiplayerSessionStates, Keywords, States, void*, listOf(self->session->properties.keywords))
 GET(MultiplayerSessionStates, SessionReference, States, void*, newRef(self->session->ref))

@@ -168,6 +168,7 @@ namespace Multiplayer.Tests
             MultiplayerSessionStates reservedState = withReservations[0].XboxUserId == reserved ? withReservations[0] : withReservations[1];
             Assert.Equal(MultiplayerSessionVisibility.Private, reservedState.Visibility);
             Assert.Equal(MultiplayerSessionStatus.Reserved, reservedState.Status);
+            Assert.Equal(1u, reservedState.AcceptedMemberCount);
         }
     }
 }
