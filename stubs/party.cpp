@@ -103,6 +103,11 @@ PartyMember* findMember(const str& xuid)
     return nullptr;
 }
 
+std::vector<std::pair<str, uint64_t>>::iterator findReserved(const str& xuid)
+{
+    return std::find_if(reserved.begin(), reserved.end(), [&](const std::pair<str, uint64_t>& p) { return p.first == xuid; });
+}
+
 Ref* copy(Ref* r)
 {
     return r ? newRef(*r) : nullptr;
@@ -259,7 +264,7 @@ static std::vector<str> addUsers(const std::vector<str>& xuids)
     std::vector<str> removedReserved;
     for (const str& x : added)
     {
-        auto it = std::find_if(reserved.begin(), reserved.end(), [&](const std::pair<str, uint64_t>& p) { return p.first == x; });
+        auto it = findReserved(x);
         if (it != reserved.end()) reserved.erase(it), removedReserved.push_back(x);
     }
     rosterChange(added, {}, {}, removedReserved);
@@ -335,7 +340,7 @@ EXPORT int32_t Party_InviteToPartyAsync(int actingUser, const char16_t** xuids, 
     for (const str& x : from(xuids, n))
     {
         if (findMember(x)) continue;
-        auto it = std::find_if(reserved.begin(), reserved.end(), [&](const std::pair<str, uint64_t>& p) { return p.first == x; });
+        auto it = findReserved(x);
         if (it == reserved.end()) reserved.push_back({x, fileTimeNow()}), added.push_back(x);
         else it->second = fileTimeNow();
     }
