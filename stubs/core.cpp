@@ -86,9 +86,10 @@ uint64_t fileTimeNow()
 
 void post(std::function<void()> fn)
 {
-    static std::mutex qMu;
-    static std::condition_variable qCv;
-    static std::deque<std::function<void()>> queue;
+    // Never destroyed: the worker still waits on them while the process exits.
+    static std::mutex& qMu = *new std::mutex();
+    static std::condition_variable& qCv = *new std::condition_variable();
+    static std::deque<std::function<void()>>& queue = *new std::deque<std::function<void()>>();
     static std::once_flag started;
     std::call_once(started, [] {
         std::thread([] {
