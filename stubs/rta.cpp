@@ -1,7 +1,8 @@
 // Stand-in for the console's real-time activity service: session-changed and subscriptions-lost
 // events for the users who enabled their multiplayer subscriptions. A user subscribes to a session
-// by writing it with a change subscription other than none, and unsubscribes by writing it with
-// none. The stand-in has no connection to lose: the test-only entry
+// by writing it after setting a change subscription on its copy (none unsubscribes); a write
+// raises the event for each subscriber for whom it changed one of the subscribed change types
+// (Everything: any change). The stand-in has no connection to lose: the test-only entry
 // RTAMultiplayer_LoseSubscriptions ends a user's subscriptions as a lost connection would.
 #include "session.h"
 #include <set>
@@ -28,7 +29,6 @@ struct ChangeEvent : Obj
 std::map<int64_t, Registration> registrations;
 int64_t nextToken = 0;
 std::set<int> enabled;
-std::map<int, std::set<str>> subscriptions;
 
 int64_t add(int userId, bool lost, ObjectResultCallback cb, void* ud)
 {
@@ -61,16 +61,12 @@ void raise(int userId, bool lost, void* args)
 
 namespace stub
 {
-void sessionWritten(const Session& stored, int userId, uint32_t)
+void sessionWritten(const Session& stored, uint32_t changes)
 {
-    str key = stored.ref.key();
-    if (stored.subscribedChangeTypes)
-        subscriptions[userId].insert(key);
-    else
-        subscriptions[userId].erase(key);
     for (int user : enabled)
     {
-        if (!subscriptions[user].count(key)) continue;
+        auto it = stored.subscriptions.find(xuidOf(user));
+        if (it == stored.subscriptions.end() || !(it->second & 0x1 ? changes : it->second & changes)) continue;
         ChangeEvent* e = new ChangeEvent();
         e->ref = stored.ref;
         e->branch = stored.branch;
@@ -112,6 +108,7 @@ EXPORT void RTAMultiplayer_LoseSubscriptions(int32_t userId)
 {
     Lock g(mu);
     enabled.erase(userId);
+    for (auto& entry : store) entry.second->subscriptions.erase(xuidOf(userId));
     raise(userId, true, new Obj());
 }
 

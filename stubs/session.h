@@ -3,6 +3,7 @@
 #pragma once
 #include "stub.h"
 #include <map>
+#include <set>
 
 namespace stub
 {
@@ -91,7 +92,14 @@ struct Session : Obj
     Ref ref;
     str actingXuid, etag, branch, correlationId, serversJson = u"{}";
     uint64_t changeNumber = 0, startTime = 0, stageStartTime = 0;
+    // The reading user's own subscription; the stored session keeps each user's by xbox user id.
     uint32_t subscribedChangeTypes = 0, initializationStage = 1, initializingEpisode = 0;
+    std::map<str, uint32_t> subscriptions;
+    // What this copy changed since it was created or read: the setters called ("member" for the
+    // current user's membership and member), the custom properties set or deleted, and the xbox
+    // user ids reserved.
+    std::set<std::string> changed;
+    std::set<str> changedCustom, reserved;
     bool matchmakingResubmit = false;
     Constants constants;
     Properties properties;
@@ -105,7 +113,7 @@ struct Session : Obj
     // The members that are not reservations.
     uint32_t membersAccepted() const;
     bool isTurnOf(const Member* m) const;
-    // A deep copy as seen by the user with this xbox user id.
+    // A deep copy as read by the user with this xbox user id, with nothing changed yet.
     Session* clone(const str& asXuid) const;
 };
 
@@ -113,7 +121,8 @@ str toJson(const std::map<str, str>& properties);
 
 // The stored sessions, keyed by Ref::key(); callers hold mu.
 extern std::map<str, Session*> store;
-// Called with mu held after each successful write, for the real-time subscriptions.
-void sessionWritten(const Session& stored, int userId, uint32_t changeTypes);
+// Called with mu held after each successful write with the change types it made, for the
+// real-time subscriptions.
+void sessionWritten(const Session& stored, uint32_t changeTypes);
 uint32_t compareSessions(const Session& a, const Session& b);
 }

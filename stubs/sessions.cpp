@@ -1,7 +1,14 @@
 // Stand-in for the console's multiplayer session service: local sessions and their parts, the
 // store of written sessions, writes by mode, reads and queries.
+// - A write applies to the stored session what the writer's copy changed since it was created or
+//   read (Session::changed); the rest keeps the stored value, and the constants stay as the write
+//   that created the session set them. The store gives each new member its next member id.
+// - A member's device token is the 64-bit FNV-1a hash, in 16 hex digits, of the UTF-16 units of
+//   its secure device address text, so members on one device share it; the host candidates are
+//   the accepted members' device tokens.
 #include "session.h"
 #include <algorithm>
+#include <cstdio>
 #include <set>
 
 #define GET(P, Name, T, R, expr) EXPORT R P##_##Name(T* self) { Lock g(mu); return expr; }
@@ -43,6 +50,11 @@ Session* Session::clone(const str& asXuid) const
 {
     Session* s = new Session(*this);
     s->actingXuid = asXuid;
+    auto own = subscriptions.find(asXuid);
+    s->subscribedChangeTypes = own == subscriptions.end() ? 0 : own->second;
+    s->changed.clear();
+    s->changedCustom.clear();
+    s->reserved.clear();
     s->properties.owner = s;
     std::map<const Member*, Member*> copies;
     for (Member*& m : s->members)
@@ -134,6 +146,7 @@ EXPORT void* MultiplayerSession_CreateAs(int userId, Ref* ref, uint32_t maxMembe
 static Member* join(Session* s, const char16_t* constantsJson, bool initializeRequested)
 {
     Lock g(mu);
+    s->changed.insert("member");
     Member* m = s->currentUser();
     if (!m)
     {
@@ -156,6 +169,7 @@ EXPORT void* MultiplayerSession_JoinEx(Session* self, const char16_t* json, bool
 EXPORT void MultiplayerSession_Leave(Session* self)
 {
     Lock g(mu);
+    self->changed.insert("member");
     auto& v = self->members;
     v.erase(std::remove(v.begin(), v.end(), self->currentUser()), v.end());
 }
@@ -164,6 +178,7 @@ static void reserve(Session* s, const char16_t* xuid, const char16_t* constantsJ
 {
     Lock g(mu);
     if (s->member(from(xuid))) return;
+    s->reserved.insert(from(xuid));
     Member* m = new Member();
     m->owner = s;
     m->xuid = from(xuid);
@@ -178,8 +193,9 @@ EXPORT void MultiplayerSession_AddMemberReservation(Session* self, const char16_
 EXPORT void MultiplayerSession_AddMemberReservationEx(Session* self, const char16_t* xuid, const char16_t* json, bool initializeRequested) { reserve(self, xuid, json, initializeRequested); }
 
 // Setters on the session and on its current user; those of the current user do nothing before Join.
-#define SET(Name, Args, body) EXPORT void MultiplayerSession_##Name(Session* self Args) { Lock g(mu); body; }
-#define SET_USER(Name, Args, body) EXPORT void MultiplayerSession_##Name(Session* self Args) { Lock g(mu); Member* m = self->currentUser(); if (m) { body; } }
+#define SET(Name, Args, body) EXPORT void MultiplayerSession_##Name(Session* self Args) { Lock g(mu); self->changed.insert(#Name); body; }
+#define SET_USER(Name, Args, body) \
+    EXPORT void MultiplayerSession_##Name(Session* self Args) { Lock g(mu); Member* m = self->currentUser(); if (m) { self->changed.insert("member"); body; } }
 #define COMMA ,
 SET(SetClosed, COMMA bool closed, self->properties.closed = closed)
 SET(SetHostDeviceToken, COMMA const char16_t* v, self->properties.hostDeviceToken = from(v))
@@ -191,8 +207,8 @@ SET(SetMeasurementServerAddresses, COMMA const char16_t* v, self->constants.meas
 SET(SetServersJson, COMMA const char16_t* v, self->serversJson = from(v))
 SET(SetSessionChangeSubscription, COMMA uint32_t v, self->subscribedChangeTypes = v)
 SET(SetVisibility, COMMA int32_t v, self->constants.visibility = v)
-SET(SetSessionCustomPropertyJson, COMMA const char16_t* name COMMA const char16_t* json, self->properties.custom[from(name)] = from(json))
-SET(DeleteSessionCustomPropertyJson, COMMA const char16_t* name, self->properties.custom.erase(from(name)))
+SET(SetSessionCustomPropertyJson, COMMA const char16_t* name COMMA const char16_t* json, self->changedCustom.insert(from(name)); self->properties.custom[from(name)] = from(json))
+SET(DeleteSessionCustomPropertyJson, COMMA const char16_t* name, self->changedCustom.insert(from(name)); self->properties.custom.erase(from(name)))
 SET(SetServerConnectionStringCandidates, COMMA const char16_t** v COMMA uint32_t n, self->properties.serverConnectionStringCandidates = from(v, n))
 SET(SetSessionCapabilities, COMMA Capabilities* c, if (c) self->constants.capabilities = *c)
 SET(SetTimeouts, COMMA int64_t reserved COMMA int64_t inactive COMMA int64_t ready COMMA int64_t empty,
@@ -282,8 +298,18 @@ LIST_ENTRIES(MultiplayerSessionMember_Encounters)
 LIST_ENTRIES(MultiplayerSessionMember_Groups)
 LIST_ENTRIES(MultiplayerSessionMember_MemberMeasurements)
 LIST_ENTRIES(MultiplayerSessionMember_MembersInGroup)
-EXPORT void MultiplayerSessionMember_SetEncounters(Member* self, const char16_t** v, uint32_t n) { Lock g(mu); self->encounters = from(v, n); }
-EXPORT void MultiplayerSessionMember_SetGroups(Member* self, const char16_t** v, uint32_t n) { Lock g(mu); self->groups = from(v, n); }
+EXPORT void MultiplayerSessionMember_SetEncounters(Member* self, const char16_t** v, uint32_t n)
+{
+    Lock g(mu);
+    if (self->isCurrentUser()) self->owner->changed.insert("member");
+    self->encounters = from(v, n);
+}
+EXPORT void MultiplayerSessionMember_SetGroups(Member* self, const char16_t** v, uint32_t n)
+{
+    Lock g(mu);
+    if (self->isCurrentUser()) self->owner->changed.insert("member");
+    self->groups = from(v, n);
+}
 
 GET(MultiplayerSessionProperties, Closed, Properties, int32_t, self->closed)
 STR(MultiplayerSessionProperties, HostDeviceToken, Properties, self->hostDeviceToken)
@@ -298,12 +324,13 @@ DISPOSE(MultiplayerSessionProperties)
 LIST_ENTRIES(MultiplayerSessionProperties_Keywords)
 LIST_ENTRIES(MultiplayerSessionProperties_ServerConnectionStringCandidates)
 LIST_ENTRIES(MultiplayerSessionProperties_TurnCollection)
-EXPORT void MultiplayerSessionProperties_SetJoinRestriction(Properties* self, int32_t v) { Lock g(mu); self->joinRestriction = v; }
-EXPORT void MultiplayerSessionProperties_SetKeywords(Properties* self, const char16_t** v, uint32_t n) { Lock g(mu); self->keywords = from(v, n); }
+EXPORT void MultiplayerSessionProperties_SetJoinRestriction(Properties* self, int32_t v) { Lock g(mu); self->owner->changed.insert("SetJoinRestriction"); self->joinRestriction = v; }
+EXPORT void MultiplayerSessionProperties_SetKeywords(Properties* self, const char16_t** v, uint32_t n) { Lock g(mu); self->owner->changed.insert("SetKeywords"); self->keywords = from(v, n); }
 // val is the first of size members; the wrapper hands one member.
 EXPORT void MultiplayerSessionProperties_SetTurnCollection(Properties* self, Member* val, uint32_t size)
 {
     Lock g(mu);
+    self->owner->changed.insert("SetTurnCollection");
     self->turn.assign(val && size ? 1 : 0, val);
 }
 
@@ -402,6 +429,26 @@ DISPOSE(WriteSessionResult)
 
 enum WriteStatus { AccessDenied = 1, Created = 2, Conflict = 3, HandleNotFound = 4, OutOfSync = 5, Updated = 7 };
 
+// The settings that a write takes from the writer's copy when its setter was called on it.
+#define TAKE(Name, field) {#Name, [](Session& n, const Session& s) { n.field = s.field; }}
+static const std::multimap<std::string, void (*)(Session&, const Session&)> settings = {
+    TAKE(SetClosed, properties.closed), TAKE(SetHostDeviceToken, properties.hostDeviceToken), TAKE(SetMatchmakingResubmit, matchmakingResubmit),
+    TAKE(SetMatchmakingServerConnectionPath, properties.matchmakingServerConnectionPath),
+    TAKE(SetMatchmakingTargetSessionConstantsJson, properties.matchmakingTargetSessionConstantsJson), TAKE(SetServersJson, serversJson),
+    TAKE(SetServerConnectionStringCandidates, properties.serverConnectionStringCandidates), TAKE(SetJoinRestriction, properties.joinRestriction),
+    TAKE(SetKeywords, properties.keywords), TAKE(SetTurnCollection, properties.turn), TAKE(SetInitializationStatus, initializationStage),
+    TAKE(SetInitializationStatus, stageStartTime)};
+
+static str deviceTokenOf(const str& address)
+{
+    if (address.empty()) return str();
+    uint64_t h = 14695981039346656037ull;
+    for (char16_t c : address) h = (h ^ c) * 1099511628211ull;
+    char hex[17];
+    snprintf(hex, sizeof hex, "%016llx", (unsigned long long)h);
+    return widen(hex);
+}
+
 // Applies a write by mode; on success the store holds the merged session. Caller holds mu.
 static WriteResult* write(int userId, Session* s, int32_t mode, uint32_t& hresult)
 {
@@ -421,38 +468,55 @@ static WriteResult* write(int userId, Session* s, int32_t mode, uint32_t& hresul
         r->session = old ? old->clone(xuid) : nullptr;
         return r;
     }
-    Session* n = s->clone(xuid);
-    if (old)
+    Session* n = old ? old->clone(xuid) : s->clone(xuid);
+    if (!old)
     {
-        // A write changes only the writer's own membership and adds reservations.
-        std::vector<Member*> members;
-        for (Member* m : old->members)
-        {
-            if (m->xuid == xuid) continue;
-            Member* c = new Member(*m);
-            c->owner = n;
-            members.push_back(c);
-        }
-        for (Member* m : n->members)
-            if (m->xuid == xuid || !old->member(m->xuid)) members.push_back(m);
-        n->members = members;
-        n->branch = old->branch;
-        n->correlationId = old->correlationId;
-        n->startTime = old->startTime;
-        n->changeNumber = old->changeNumber;
-        n->matchmaking = old->matchmaking;
-        n->nextMemberId = std::max(old->nextMemberId, n->nextMemberId);
-    }
-    else
-    {
+        n->members.clear();
+        n->nextMemberId = 0;
         n->branch = newId("branch-");
         n->correlationId = newId("correlation-");
         n->startTime = fileTimeNow();
     }
+    // The writer's own membership, if its copy changed it, and the reservations its copy added.
+    bool membership = s->changed.count("member") > 0;
+    Member* kept = n->member(xuid);
+    auto& members = n->members;
+    if (membership && kept && !s->member(xuid)) members.erase(std::find(members.begin(), members.end(), kept));
+    for (Member* m : s->members)
+    {
+        bool mine = membership && m->xuid == xuid;
+        if (!mine && (!s->reserved.count(m->xuid) || n->member(m->xuid))) continue;
+        Member* c = new Member(*m);
+        c->owner = n;
+        c->id = mine && kept ? kept->id : n->nextMemberId++;
+        if (mine) c->deviceToken = deviceTokenOf(c->secureDeviceAddressBase64);
+        if (mine && kept) *std::find(members.begin(), members.end(), kept) = c;
+        else members.push_back(c);
+    }
+    for (const str& name : s->changedCustom)
+    {
+        auto p = s->properties.custom.find(name);
+        if (p == s->properties.custom.end()) n->properties.custom.erase(name);
+        else n->properties.custom[name] = p->second;
+    }
+    for (auto& setting : settings)
+        if (s->changed.count(setting.first)) setting.second(*n, *s);
+    if (s->changed.count("SetSessionChangeSubscription")) n->subscriptions[xuid] = s->subscribedChangeTypes;
+    // The turn and the groups name the stored members.
+    auto rename = [&](std::vector<Member*>& v) {
+        std::vector<Member*> named;
+        for (Member* m : v)
+            if (n->member(m->xuid)) named.push_back(n->member(m->xuid));
+        v = named;
+    };
+    rename(n->properties.turn);
     n->hostCandidates.clear();
     for (Member* m : n->members)
+    {
+        rename(m->inGroup);
         if (m->status != 0 && !m->deviceToken.empty()) n->hostCandidates.push_back(m->deviceToken);
-    uint32_t changes = old ? compareSessions(*old, *n) : 0x1;
+    }
+    uint32_t changes = old ? compareSessions(*old, *n) : ~0u;
     n->changeNumber++;
     n->etag = newId("etag-");
     store[key] = n;
@@ -460,7 +524,7 @@ static WriteResult* write(int userId, Session* s, int32_t mode, uint32_t& hresul
     r->succeeded = true;
     r->session = n->clone(xuid);
     hresult = S_OK;
-    sessionWritten(*n, userId, changes);
+    sessionWritten(*n, changes);
     return r;
 }
 

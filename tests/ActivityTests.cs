@@ -77,10 +77,12 @@ namespace Multiplayer.Tests
             return Wait.For(MultiplayerServiceManager.WriteSessionAsync(userId, session, MultiplayerSessionWriteMode.CreateNew, null, null)).Result;
         }
 
-        static void Update(int userId, MultiplayerSession session)
+        static MultiplayerSession Update(int userId, MultiplayerSession session)
         {
             session.SetSessionCustomPropertyJson("tick", DateTime.UtcNow.Ticks.ToString());
-            Assert.True(Wait.For(MultiplayerServiceManager.WriteSessionAsync(userId, session, MultiplayerSessionWriteMode.UpdateExisting, null, null)).Success);
+            GetObjectAsyncOp<MultiplayerSession> write = Wait.For(MultiplayerServiceManager.WriteSessionAsync(userId, session, MultiplayerSessionWriteMode.UpdateExisting, null, null));
+            Assert.True(write.Success);
+            return write.Result;
         }
 
         [Fact]
@@ -103,7 +105,33 @@ namespace Multiplayer.Tests
         }
 
         [Fact]
-        public void AfterSubscriptionsAreLostTheNextChangeStillArrives()
+        public void EachUserHearsOnlyTheChangesItSubscribedTo()
+        {
+            int[] users = { 23, 24, 25 };
+            MultiplayerSessionChangeTypes[] types = { MultiplayerSessionChangeTypes.Everything, MultiplayerSessionChangeTypes.MemberListChange | MultiplayerSessionChangeTypes.CustomPropertyChange, MultiplayerSessionChangeTypes.HostDeviceTokenChange };
+            ulong[] heard = new ulong[3];
+            MultiplayerSession session = SubscribedSession(23);
+            for (int i = 0; i < 3; i++)
+            {
+                int index = i;
+                RTAMultiplayerManager.RegisterMultiplayerSessionChangedCallback(users[i], (hr, user, args) => heard[index] = args.ChangeNumber);
+                MultiplayerSession copy = MultiplayerSession.Create(users[i], session.SessionReference);
+                copy.SetSessionChangeSubscription(types[i]);
+                Wait.For(MultiplayerServiceManager.WriteSessionAsync(users[i], copy, MultiplayerSessionWriteMode.UpdateExisting, null, null));
+            }
+            MultiplayerSession read = Wait.For(MultiplayerServiceManager.GetCurrentSessionAsync(24, session.SessionReference, null)).Result;
+            Assert.Equal(types[1], read.SubscribedChangeTypes);
+
+            Assert.Equal(5ul, Update(23, read).ChangeNumber);
+            Wait.Until(() => heard[0] == 5 && heard[1] == 5);
+            Wait.For(MultiplayerServiceManager.WriteSessionAsync(23, MultiplayerSession.Create(23, session.SessionReference), MultiplayerSessionWriteMode.UpdateExisting, null, null));
+            // One completion more, so that any event of the rewrite above would have been raised.
+            Wait.For(MultiplayerServiceManager.GetCurrentSessionAsync(23, session.SessionReference, null));
+            Assert.Equal(new ulong[] { 5, 5, 0 }, heard);
+        }
+
+        [Fact]
+        public void AfterSubscriptionsAreLostOnlyANewSubscriptionBringsChanges()
         {
             int lost = 0;
             ulong lastChange = 0;
@@ -113,9 +141,16 @@ namespace Multiplayer.Tests
             Wait.Until(() => lost == 1);
             // The helper enables the events again after the handlers, on the same thread as the
             // completion below.
+            MultiplayerSession read = Wait.For(MultiplayerServiceManager.GetCurrentSessionAsync(22, session.SessionReference, null)).Result;
+            Assert.Equal(MultiplayerSessionChangeTypes.None, read.SubscribedChangeTypes);
+            lastChange = 0;
+            Update(22, read);
             Wait.For(MultiplayerServiceManager.GetCurrentSessionAsync(22, session.SessionReference, null));
-            Update(22, session);
-            Wait.Until(() => lastChange == 2);
+            Assert.Equal(0ul, lastChange);
+
+            read.SetSessionChangeSubscription(MultiplayerSessionChangeTypes.Everything);
+            Update(22, read);
+            Wait.Until(() => lastChange == 3);
         }
     }
 }

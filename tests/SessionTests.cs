@@ -95,6 +95,38 @@ namespace Multiplayer.Tests
         }
 
         [Fact]
+        public void AWriteKeepsWhatTheWritersCopyDidNotChange()
+        {
+            ServicesMultiplayerSessionReference reference = NewReference();
+            string address = new SecureDeviceAddress().ToString();
+            MultiplayerSession created = MultiplayerSession.CreateAs(9, reference, 3, false, MultiplayerSessionVisibility.Private, null, "{\"tier\":2}");
+            created.Join(null);
+            created.SetSessionCustomPropertyJson("map", "\"dust\"");
+            created.SetCurrentUserSecureDeviceAddressBase64(address);
+            MultiplayerSession stored = Write(9, created, MultiplayerSessionWriteMode.CreateNew);
+            stored.SessionProperties.SetTurnCollection(stored.CurrentUser, 1);
+            stored.SetSessionCustomPropertyJson("round", "1");
+            Write(9, stored, MultiplayerSessionWriteMode.UpdateExisting);
+
+            MultiplayerSession joining = MultiplayerSession.Create(4, reference);
+            joining.Join(null);
+            joining.SetCurrentUserSecureDeviceAddressBase64(address);
+            joining.DeleteSessionCustomPropertyJson("round");
+            Write(4, joining, MultiplayerSessionWriteMode.UpdateExisting);
+
+            MultiplayerSession read = Wait.For(MultiplayerServiceManager.GetCurrentSessionAsync(9, reference, null)).Result;
+            Assert.Equal(3u, read.SessionConstants.MaxMembersInSession);
+            Assert.Equal(MultiplayerSessionVisibility.Private, read.SessionConstants.MultiplayerSessionVisibility);
+            Assert.Equal("{\"tier\":2}", read.SessionConstants.CustomConstantsJson);
+            Assert.Equal("{\"map\":\"dust\"}", read.SessionProperties.SessionCustomPropertiesJson);
+            Assert.NotEqual(read.Members[0].MemberId, read.Members[1].MemberId);
+            Assert.True(read.CurrentUser.IsTurnAvailable);
+            Assert.Equal(16, read.Members[1].DeviceToken.Length);
+            Assert.Equal(read.Members[0].DeviceToken, read.Members[1].DeviceToken);
+            Assert.Equal(read.Members[1].DeviceToken, read.HostCandidates[1]);
+        }
+
+        [Fact]
         public void WriteModesFailWhereTheStoreSaysSo()
         {
             ServicesMultiplayerSessionReference reference = NewReference();
