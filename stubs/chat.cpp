@@ -5,7 +5,9 @@
 // - Each user added to or removed from chat is a user-added or user-removed message of 8 bytes
 //   plus the xbox user id's UTF-16 text, sent to every remote console; nothing arrives from them.
 // - The performance counters time the stand-in's own sending work, and their bandwidth is the
-//   bits sent or received since chat was initialized.
+//   bits sent or received since chat was initialized. Initializing starts the statistics and
+//   counters from zero; shutting down or closing forgets the users and the remote consoles.
+// - With AutoMuteBadReputationUsers set, a user whose reputation is bad is muted when added.
 #include "stub.h"
 #include <algorithm>
 #include <chrono>
@@ -24,7 +26,7 @@ struct Options
         audioEncodingQuality, diagnosticsTraceLevel, jitterBufferLowestNeededPacketCount, jitterBufferMaxPackets, jitterBufferPacketsBeforeRelaxingNeeded, flags;
 };
 
-const int32_t kPerformanceCountersEnabled = 0x10;
+const int32_t kPerformanceCountersEnabled = 0x10, kAutoMuteBadReputationUsers = 0x40;
 enum { Incoming = 0, Outgoing = 1, UserAdded = 2, UserRemoved = 3, MessageTypes = 5 };
 
 struct ChatUser : Obj
@@ -107,6 +109,7 @@ bool addToChannel(uint8_t channel, const std::vector<int>& userIds)
             u = new ChatUser();
             u->userId = id;
             u->xuid = xuidOf(id);
+            u->muted = (options.flags & kAutoMuteBadReputationUsers) && badReputation(u->xuid);
             users.push_back(u);
             send(UserAdded, u->xuid);
         }
@@ -123,6 +126,9 @@ EXPORT void GameChatManager_InitializeGameChat(const Options* o)
     options.connectionTemplateName = keep(from(o->connectionTemplateName));
     initialized = true;
     started = std::chrono::steady_clock::now();
+    std::fill(stats, stats + 2 * MessageTypes, 0);
+    bytesSent = bytesReceived = 0;
+    sendTime = PerformanceTime();
 }
 
 static void end()
@@ -131,6 +137,7 @@ static void end()
     initialized = false;
     for (ChatUser* u : users) send(UserRemoved, u->xuid);
     users.clear();
+    remoteConsoles.clear();
 }
 
 EXPORT void GameChatManager_Shutdown() { end(); }

@@ -57,9 +57,11 @@ void showOnSession(const Ticket& t, uint32_t status, const str& details)
     auto it = store.find(t.sessionKey);
     if (it == store.end()) return;
     MatchmakingServer& m = it->second->matchmaking;
+    bool changed = m.status != status;
     m.status = status;
     m.details = details;
     m.target = t.target;
+    if (changed) matchmakingStatusChanged(*it->second);
 }
 
 // Expires the hopper's waiting tickets past their timeout; caller holds mu.

@@ -1,7 +1,8 @@
 // Stand-in for the console's party system and party chat, for the one party of this console,
 // which is one device. Party chat's rule: it is active while the party has two members or more.
 // A party pulls its reserved players (those invited) or its inactive players (its members who
-// are not active members of the stored game session) into its game session.
+// are not active members of the stored game session) into its game session. Each change that
+// matchmaking makes to the status of the party's match session raises MatchStatusChanged.
 #include "session.h"
 #include <algorithm>
 
@@ -208,6 +209,14 @@ uint32_t matchStatus(Ref* r)
     }
 }
 
+void raiseMatchStatus(Ref* ref)
+{
+    SessionEvent* e = new SessionEvent();
+    e->session = newRef(*ref);
+    e->status = matchStatus(ref);
+    raise(matchStatusChanged, e);
+}
+
 void raiseGamePlayers()
 {
     SessionEvent* e = new SessionEvent();
@@ -391,15 +400,25 @@ static bool registerSession(int actingUser, Ref* ref, Ref* comparand, bool compa
     if (result == S_OK)
     {
         current = newRef(*ref);
-        SessionEvent* e = new SessionEvent();
-        e->session = newRef(*ref);
         if (game)
+        {
+            SessionEvent* e = new SessionEvent();
+            e->session = newRef(*ref);
             raise(gameSessionReady, e);
+        }
         else
-            e->status = matchStatus(ref), raise(matchStatusChanged, e);
+            raiseMatchStatus(ref);
     }
     completeAction(cb, ud, result);
     return true;
+}
+
+namespace stub
+{
+void matchmakingStatusChanged(const Session& s)
+{
+    if (matchSession && *matchSession == s.ref) raiseMatchStatus(matchSession);
+}
 }
 
 EXPORT int32_t Party_RegisterGameSessionAsync(int u, Ref* r, GenericActionCallback cb, void* ud) { return registerSession(u, r, nullptr, false, true, cb, ud); }
@@ -465,7 +484,7 @@ EXPORT int32_t Party_SwitchPartyTitleAsync(int actingUser, GenericActionCallback
     Lock g(mu);
     bool inParty = findMember(xuidOf(actingUser)) != nullptr;
     if (inParty) inAnotherTitle = false;
-    completeAction(cb, ud, inParty ? S_OK : EmptyParty);
+    completeAction(cb, ud, inParty ? S_OK : partyId.empty() ? EmptyParty : PartyActionRestricted);
     return true;
 }
 

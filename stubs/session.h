@@ -125,4 +125,7 @@ extern std::map<str, Session*> store;
 // real-time subscriptions.
 void sessionWritten(const Session& stored, uint32_t changeTypes);
 uint32_t compareSessions(const Session& a, const Session& b);
+// Called with mu held when matchmaking changes a stored session's matchmaking status, for the
+// party whose match session it is.
+void matchmakingStatusChanged(const Session& s);
 }

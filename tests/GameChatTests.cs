@@ -15,10 +15,16 @@ namespace Multiplayer.Tests
 
         public GameChatTests()
         {
+            Start(true);
+        }
+
+        static void Start(bool autoMuteBadReputationUsers)
+        {
             GameChatOptions options = new GameChatOptions();
             options.SetDefaults();
             options.PerformanceCountersEnabled = true;
             options.JitterBufferLowestNeededPacketCount = 3;
+            options.AutoMuteBadReputationUsers = autoMuteBadReputationUsers;
             GameChatManager.InitializeGameChat(ref options);
         }
 
@@ -96,6 +102,7 @@ namespace Multiplayer.Tests
         {
             SetNativeEnvironment("MULTIPLAYER_STUB_BAD_REPUTATION", "2814600000000056", 1);
             Wait.For(GameChatManager.AddLocalUsersToChatChannelAsync(0, new[] { 55, 56 }, null));
+            Assert.True(User(56).IsMuted);
             Assert.True(GameChatManager.ToggleChatUserMuteState(User(55)));
             Assert.True(User(55).IsMuted);
             Assert.False(GameChatManager.ToggleChatUserMuteState(User(55)));
@@ -103,6 +110,11 @@ namespace Multiplayer.Tests
 
             Assert.True(Wait.For(GameChatManager.MuteUserIfReputationIsBadAsync(User(55), null)).Success);
             Assert.False(User(55).IsMuted);
+
+            GameChatManager.Shutdown();
+            Start(false);
+            Wait.For(GameChatManager.AddLocalUsersToChatChannelAsync(0, new[] { 56 }, null));
+            Assert.False(User(56).IsMuted);
             Assert.True(Wait.For(GameChatManager.MuteUserIfReputationIsBadAsync(User(56), null)).Success);
             Assert.True(User(56).IsMuted);
         }
@@ -127,7 +139,14 @@ namespace Multiplayer.Tests
             Assert.Equal(removed + 3, GameChatManager.GetStatistic(ChatPacketType.OutgoingPacket, ChatMessageType.UserRemovedMessage));
             Assert.Equal(0, GameChatManager.GetStatistic(ChatPacketType.IncomingPacket, ChatMessageType.UserAddedMessage));
             Assert.True(GameChatManager.ChatPerformanceCounters.OutgoingPacketBandwidthBitsPerSecond > 0);
-            Wait.For(GameChatManager.RemoveRemoteConsoleAsync(first, null));
+
+            GameChatManager.Shutdown();
+            Start(true);
+            Assert.Equal(0, GameChatManager.ChatPerformanceCounters.OutgoingPacketBandwidthBitsPerSecond);
+            Wait.For(GameChatManager.AddLocalUsersToChatChannelAsync(0, new[] { 59 }, null));
+            GameChatManager.RefreshStatistics();
+            Assert.Equal(0, GameChatManager.GetStatistic(ChatPacketType.OutgoingPacket, ChatMessageType.UserAddedMessage));
+            Assert.False(Wait.For(GameChatManager.RemoveRemoteConsoleAsync(first, null)).Success);
         }
     }
 }

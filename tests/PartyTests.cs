@@ -122,6 +122,11 @@ namespace Multiplayer.Tests
             Assert.True(Wait.For(Party.RegisterMatchSessionAsync(41, match, null)).Success);
             Assert.Equal(MatchStatus.None, Last<MatchStatusChangedEventArgs>().GetMatchStatus);
             Assert.False(Wait.For(Party.RegisterMatchSessionCompareAsync(41, other, other, null)).Success);
+            string hopper = "drv-" + Guid.NewGuid().ToString("N");
+            Wait.For(MatchmakingServiceManager.CreateMatchTicketAsync(41, match.ToServicesMultiplayerSessionReference(), "scid-party", hopper, TimeSpan.FromMinutes(5).Ticks, PreserveSessionMode.Always, "{}", null));
+            Assert.Equal(MatchStatus.Searching, Last<MatchStatusChangedEventArgs>().GetMatchStatus);
+            Wait.For(MatchmakingServiceManager.CreateMatchTicketAsync(43, StoredSession(43).ToServicesMultiplayerSessionReference(), "scid-party", hopper, TimeSpan.FromMinutes(5).Ticks, PreserveSessionMode.Always, "{}", null));
+            Assert.Equal(MatchStatus.Found, Last<MatchStatusChangedEventArgs>().GetMatchStatus);
 
             Assert.True(Wait.For(Party.InviteToPartyAsync(41, new[] { "2814600000000098" }, null)).Success);
             Assert.True(Wait.For(Party.PullReservedPlayersAsync(41, other, null)).Success);
@@ -138,6 +143,7 @@ namespace Multiplayer.Tests
             Assert.True(Wait.For(Party.DisassociateGameSessionAsync(41, other, null)).Success);
             Assert.Null(Wait.For(Party.GetPartyViewAsync(null)).Result.GameSession);
             Assert.True(Wait.For(Party.SwitchPartyTitleAsync(41, null)).Success);
+            Assert.Equal((uint)PartyErrorStatus.PartyActionRestricted, Wait.For(Party.SwitchPartyTitleAsync(42, null)).ResultCode);
             Assert.False(Wait.For(Party.GetPartyViewAsync(null)).Result.IsPartyInAnotherTitle);
 
             PartyConfigPlugin.PartyConfig_SetSuppressGameSessionReadyToast(true);
