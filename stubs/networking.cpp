@@ -3,10 +3,12 @@
 // secure device associations between them, and quality-of-service measurements.
 // - An address is a kind byte (1 for a console, 2 for a dedicated server) followed by the UTF-8
 //   name of the machine: this device's is its host name. Its text form is base64.
-// - An association made to this device's own address is a loop: a live listener of its template
-//   gets the inbound side, and destroying either side shows the other as destroyed remotely.
-// - Measurements probe over loopback UDP: latency times numberOfProbes one-byte round trips,
-//   bandwidth numberOfProbes round trips of 1 KiB. Latencies read back as TimeSpan, bandwidths
+// - An association made to this device's own address is a loop: every live listener of its
+//   template gets the one inbound side, and destroying either side shows the other as destroyed
+//   remotely.
+// - Measurements probe over loopback UDP, once per address: latency times numberOfProbes one-byte
+//   round trips, bandwidth numberOfProbes round trips of 1 KiB, and every latency (or bandwidth)
+//   metric of an address comes from the same round trips. Latencies read back as TimeSpan, bandwidths
 //   as UInt32 kilobits per second, and the private payload as a String of its bytes taken as
 //   UTF-16.
 #include "stub.h"
@@ -190,6 +192,35 @@ bool fromBase64(const std::string& text, std::string& bytes)
     return true;
 }
 
+std::string toUtf8(const str& text)
+{
+    std::string out;
+    for (size_t i = 0; i < text.size(); i++)
+    {
+        uint32_t c = text[i];
+        if (c >= 0xD800 && c < 0xDC00 && i + 1 < text.size()) c = 0x10000 + ((c - 0xD800) << 10) + (text[++i] - 0xDC00);
+        int extra = c < 0x80 ? 0 : c < 0x800 ? 1 : c < 0x10000 ? 2 : 3;
+        out += (char)(extra ? (0xFF << (7 - extra)) | (c >> (6 * extra)) : c);
+        for (int k = extra - 1; k >= 0; k--) out += (char)(0x80 | ((c >> (6 * k)) & 0x3F));
+    }
+    return out;
+}
+
+str fromUtf8(const std::string& bytes)
+{
+    str out;
+    for (size_t i = 0; i < bytes.size();)
+    {
+        uint8_t b = bytes[i++];
+        int extra = b < 0xC0 ? 0 : b < 0xE0 ? 1 : b < 0xF0 ? 2 : 3;
+        uint32_t c = extra ? b & (0x3F >> extra) : b;
+        for (int k = 0; k < extra && i < bytes.size(); k++) c = c << 6 | (bytes[i++] & 0x3F);
+        if (c >= 0x10000) out += (char16_t)(0xD800 + ((c - 0x10000) >> 10)), c = 0xDC00 + ((c - 0x10000) & 0x3FF);
+        out += (char16_t)c;
+    }
+    return out;
+}
+
 bool validAddress(const std::string& bytes)
 {
     return bytes.size() >= 2 && (bytes[0] == 1 || bytes[0] == 2);
@@ -228,7 +259,7 @@ Association* associate(Template* t, Address* remote, uint32_t state)
     a->local.raw = u"::1";
     a->local.type = 2;  // Ipv6
     bool server = remote->bytes[0] == 2;
-    a->remoteHost.raw = server ? widen(remote->bytes.substr(1)) : u"::1";
+    a->remoteHost.raw = server ? fromUtf8(remote->bytes.substr(1)) : u"::1";
     a->remoteHost.type = server ? 0 : 2;
     memset(a->sockaddr, 0, sizeof a->sockaddr);
     a->sockaddr[0] = 23;  // AF_INET6 as the console numbers it, little-endian
@@ -288,8 +319,9 @@ PropertyValue* value(uint32_t type, int64_t i)
     return v;
 }
 
-// The measured value of one metric; latencies in ticks, bandwidths in kilobits per second.
-PropertyValue* measure(uint32_t metric, uint32_t probes)
+// The measured value of one metric; latencies in ticks, bandwidths in kilobits per second. The
+// round trips of each size are probed once per address and kept in trips for its other metrics.
+PropertyValue* measure(uint32_t metric, uint32_t probes, std::map<size_t, std::vector<double>>& trips)
 {
     if (metric == 1)
     {
@@ -298,7 +330,9 @@ PropertyValue* measure(uint32_t metric, uint32_t probes)
         return v;
     }
     bool latency = metric >= 2 && metric <= 4;
-    std::vector<double> times = probe(probes, latency ? 1 : 1024);
+    size_t size = latency ? 1 : 1024;
+    if (!trips.count(size)) trips[size] = probe(probes, size);
+    const std::vector<double>& times = trips[size];
     if (times.empty()) return nullptr;
     double sum = 0, lo = times[0], hi = times[0];
     for (double t : times) sum += t, lo = std::min(lo, t), hi = std::max(hi, t);
@@ -334,7 +368,7 @@ EXPORT void* SecureDeviceAddress_Create_DedicatedServerAddress(const char16_t* h
 {
     if (!hostnameOrAddress || !*hostnameOrAddress) return nullptr;
     Address* a = new Address();
-    a->bytes = "\2" + narrow(hostnameOrAddress);
+    a->bytes = "\2" + toUtf8(hostnameOrAddress);
     return a;
 }
 
@@ -373,18 +407,20 @@ static int32_t createAssociation(const char16_t* templateName, Address* address,
     if (!t || !address || !validAddress(address->bytes)) return false;
     Association* a = associate(t, address, CreatingOutbound);
     completeObject(cb, ud, S_OK, a);
-    if (sameAddress(address, device()))
-        for (auto& l : incomingListeners)
+    Association* b = nullptr;
+    for (auto& l : incomingListeners)
+    {
+        if (l.second.target != t || !sameAddress(address, device())) continue;
+        if (!b)
         {
-            if (l.second.target != t) continue;
-            Association* b = associate(t, device(), CreatingInbound);
+            b = associate(t, device(), CreatingInbound);
             a->peer = b;
             b->peer = a;
-            Listener<StateCallback> listener = l.second;
-            post([=] { listener.cb(S_OK, b, listener.userData); });
-            post([=] { changeState(b, Ready); });
-            break;
         }
+        Listener<StateCallback> listener = l.second;
+        post([=] { listener.cb(S_OK, b, listener.userData); });
+    }
+    if (b) post([=] { changeState(b, Ready); });
     post([=] { changeState(a, Ready); });
     return true;
 }
@@ -430,13 +466,14 @@ EXPORT void NetworkingManager_CreateAssociationIncomingEvent(const char16_t* tem
 
 EXPORT void NetworkingManager_CreateAssociationIncomingEvent_Dispose(int64_t token, void*) { Lock g(mu); incomingListeners.erase(token); }
 
-EXPORT void* SecureDeviceAssociation_LocalHostName(Association* self) { return &self->local; }
-EXPORT void* SecureDeviceAssociation_RemoteHostName(Association* self) { return &self->remoteHost; }
-EXPORT const char16_t* SecureDeviceAssociation_LocalPort(Association* self) { return keep(number(self->localPort)); }
-EXPORT const char16_t* SecureDeviceAssociation_RemotePort(Association* self) { return keep(number(self->remotePort)); }
-EXPORT void* SecureDeviceAssociation_RemoteSecureDeviceAddress(Association* self) { return self->remote; }
-EXPORT uint32_t SecureDeviceAssociation_State(Association* self) { Lock g(mu); return self->state; }
-EXPORT void* SecureDeviceAssociation_GetRemoteSocketAddressBytes(Association* self) { return self->sockaddr; }
+// A zero handle gives zero or nothing.
+EXPORT void* SecureDeviceAssociation_LocalHostName(Association* self) { return self ? &self->local : nullptr; }
+EXPORT void* SecureDeviceAssociation_RemoteHostName(Association* self) { return self ? &self->remoteHost : nullptr; }
+EXPORT const char16_t* SecureDeviceAssociation_LocalPort(Association* self) { return self ? keep(number(self->localPort)) : nullptr; }
+EXPORT const char16_t* SecureDeviceAssociation_RemotePort(Association* self) { return self ? keep(number(self->remotePort)) : nullptr; }
+EXPORT void* SecureDeviceAssociation_RemoteSecureDeviceAddress(Association* self) { return self ? self->remote : nullptr; }
+EXPORT uint32_t SecureDeviceAssociation_State(Association* self) { Lock g(mu); return self ? self->state : 0; }
+EXPORT void* SecureDeviceAssociation_GetRemoteSocketAddressBytes(Association* self) { return self ? self->sockaddr : nullptr; }
 EXPORT void SecureDeviceAssociation_DisposeRemoteSocketAddressBytes(void*) {}
 EXPORT void SecureDeviceAssociation_Dispose(void*) {}
 
@@ -481,6 +518,7 @@ EXPORT int32_t QualityOfService_MeasureQualityOfServiceAsync(Address** addresses
         for (Address* a : targets)
         {
             bool reachable;
+            std::map<size_t, std::vector<double>> trips;
             {
                 Lock g(mu);
                 reachable = a && known(a);
@@ -491,7 +529,7 @@ EXPORT int32_t QualityOfService_MeasureQualityOfServiceAsync(Address** addresses
                 m->address = a;
                 m->metric = metric;
                 std::lock_guard<std::mutex> g(mu);
-                m->value = reachable ? measure(metric, numberOfProbes) : nullptr;
+                m->value = reachable ? measure(metric, numberOfProbes, trips) : nullptr;
                 m->status = m->value ? 1 : 3;  // Success or HostUnreachable
                 r->all.push_back(m);
             }

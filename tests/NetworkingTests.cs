@@ -37,6 +37,7 @@ namespace Multiplayer.Tests
             Assert.False(server.IsLocal);
             Assert.NotEqual(0, server.CompareTo(local));
             Assert.Equal(-server.CompareTo(local), local.CompareTo(server));
+            Assert.NotEqual(0, SecureDeviceAddress.CreateDedicatedServerAddress("münchen.game.test").CompareTo(SecureDeviceAddress.CreateDedicatedServerAddress("mönchen.game.test")));
             Assert.True(new SecureDeviceAddress("not base64!").IsInvalid);
             Assert.True(new SecureDeviceAddress(Convert.ToBase64String(new byte[] { 9, 1, 2 })).IsInvalid);
 
@@ -59,12 +60,12 @@ namespace Multiplayer.Tests
         public void TunnelToAServerBecomesReadyAndIsDestroyed()
         {
             NetworkingManager.Create();
-            SecureDeviceAddress server = SecureDeviceAddress.CreateDedicatedServerAddress("server.game.test");
+            SecureDeviceAddress server = SecureDeviceAddress.CreateDedicatedServerAddress("münchen.game.test");
             List<SecureTunnelState> states = new List<SecureTunnelState>();
             SecureTunnel tunnel = Tunnel("ServerTraffic", server);
             tunnel.OnStateChanged += (t, oldState, newState) => { lock (states) states.Add(newState); };
             Wait.Until(() => tunnel.State == SecureTunnelState.Ready);
-            Assert.Equal("server.game.test", tunnel.RemoteHostName.RawName);
+            Assert.Equal("münchen.game.test", tunnel.RemoteHostName.RawName);
             Assert.Equal(HostNameType.Ipv6, tunnel.LocalHostName.Type);
             Assert.Equal("30000", tunnel.LocalPort);
             Assert.Equal("30000", tunnel.RemotePort);
@@ -95,22 +96,26 @@ namespace Multiplayer.Tests
             XboxOneEndPoint endPoint = XboxOneEndPoint.Create(Tunnel("PeerTraffic", SecureDeviceAddress.CreateDedicatedServerAddress("peer.game.test")));
             Assert.Throws<ArgumentException>(() => endPoint.Create(new System.Net.SocketAddress(System.Net.Sockets.AddressFamily.InterNetwork, 14)));
             Assert.Throws<ArgumentException>(() => endPoint.Create(new System.Net.SocketAddress(System.Net.Sockets.AddressFamily.Unspecified, 15)));
+            Assert.Throws<ArgumentException>(() => XboxOneEndPoint.Create(new SecureTunnel()));
             System.Net.SocketAddress unsigned = endPoint.Serialize();
             unsigned[3] = 0;
             Assert.Throws<ArgumentException>(() => endPoint.Create(unsigned));
         }
 
         [Fact]
-        public void ListenerGetsTheIncomingTunnelAndADisposedTunnelHearsNothing()
+        public void ListenersGetTheIncomingTunnelAndADisposedTunnelHearsNothing()
         {
             SecureTunnelListener listener = new SecureTunnelListener("PeerTraffic");
-            SecureTunnel incoming = null;
+            SecureTunnelListener second = new SecureTunnelListener("PeerTraffic");
+            SecureTunnel incoming = null, alsoIncoming = null;
             listener.OnIncomingSecureTunnel += (hr, l, tunnel) => incoming = tunnel;
+            second.OnIncomingSecureTunnel += (hr, l, tunnel) => alsoIncoming = tunnel;
             SecureTunnel outgoing = Tunnel("PeerTraffic", new SecureDeviceAddress());
-            Wait.Until(() => incoming != null && incoming.State == SecureTunnelState.Ready);
+            Wait.Until(() => incoming != null && incoming.State == SecureTunnelState.Ready && alsoIncoming != null);
             Assert.True(incoming.RemoteSecureDeviceAddress.IsLocal);
             Assert.Equal("3074", incoming.LocalPort);
             listener.Dispose();
+            second.Dispose();
 
             SecureTunnel server = Tunnel("ServerTraffic", SecureDeviceAddress.CreateDedicatedServerAddress("other.game.test"));
             Wait.Until(() => server.State == SecureTunnelState.Ready);
@@ -137,23 +142,25 @@ namespace Multiplayer.Tests
             SecureDeviceAddress local = new SecureDeviceAddress();
             SecureDeviceAddress unknown = SecureDeviceAddress.CreateDedicatedServerAddress("nobody.game.test");
             GCHandle addresses = GCHandle.Alloc(new[] { local.GetNativePtr(), unknown.GetNativePtr() }, GCHandleType.Pinned);
-            GCHandle metrics = GCHandle.Alloc(new[] { (int)QualityOfServiceMetric.LatencyAverage, (int)QualityOfServiceMetric.PrivatePayload, (int)QualityOfServiceMetric.BandwidthDown }, GCHandleType.Pinned);
+            GCHandle metrics = GCHandle.Alloc(new[] { (int)QualityOfServiceMetric.LatencyAverage, (int)QualityOfServiceMetric.PrivatePayload, (int)QualityOfServiceMetric.BandwidthDown, (int)QualityOfServiceMetric.LatencyMinimum, (int)QualityOfServiceMetric.LatencyMaximum }, GCHandleType.Pinned);
             MeasureQualityOfServiceResult result;
             try
             {
-                result = Wait.For(QualityOfService.MeasureQualityOfServiceAsync(addresses.AddrOfPinnedObject(), 2, metrics.AddrOfPinnedObject(), 3, 1000, 3, null)).Result;
+                result = Wait.For(QualityOfService.MeasureQualityOfServiceAsync(addresses.AddrOfPinnedObject(), 2, metrics.AddrOfPinnedObject(), 5, 1000, 4, null)).Result;
             }
             finally
             {
                 addresses.Free();
                 metrics.Free();
             }
-            Assert.Equal(6u, result.Measurements.Length);
+            Assert.Equal(10u, result.Measurements.Length);
 
             QualityOfServiceMeasurement latency = result.GetMeasurement(local.GetNativePtr(), QualityOfServiceMetric.LatencyAverage);
             Assert.Equal(QualityOfServiceMeasurementStatus.Success, latency.Status);
             Assert.Equal(PropertyType.TimeSpan, latency.MetricValue.Type);
             Assert.True(latency.MetricValue.GetTimeSpan() > TimeSpan.Zero);
+            Assert.InRange(latency.MetricValue.GetTimeSpan(), result.GetMeasurement(local.GetNativePtr(), QualityOfServiceMetric.LatencyMinimum).MetricValue.GetTimeSpan(),
+                result.GetMeasurement(local.GetNativePtr(), QualityOfServiceMetric.LatencyMaximum).MetricValue.GetTimeSpan());
             QualityOfServiceMeasurement published = result.GetMeasurement(local.GetNativePtr(), QualityOfServiceMetric.PrivatePayload);
             Assert.Equal(PropertyType.String, published.MetricValue.Type);
             Assert.Equal("hello", published.MetricValue.GetString());
@@ -162,7 +169,7 @@ namespace Multiplayer.Tests
             Assert.True(bandwidth.MetricValue.IsNumericScalar && bandwidth.MetricValue.GetUInt32() > 0);
 
             QualityOfServiceMeasurementList unreachable = result.GetMeasurementsForDevice(unknown.GetNativePtr());
-            Assert.Equal(3u, unreachable.Length);
+            Assert.Equal(5u, unreachable.Length);
             for (int i = 0; i < unreachable.Length; i++)
             {
                 Assert.Equal(QualityOfServiceMeasurementStatus.HostUnreachable, unreachable[i].Status);
