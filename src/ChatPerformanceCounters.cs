@@ -185,6 +185,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 ChatPerformanceCountersPlugin.ChatPerformanceCounters_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

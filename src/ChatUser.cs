@@ -124,6 +124,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 ChatUserPlugin.ChatUser_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

@@ -86,6 +86,7 @@ namespace Multiplayer
             if (m_Self != System.IntPtr.Zero)
             {
                 CreateMatchTicketResponsePlugin.CreateMatchTicketResponse_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
         }
     }
@@ -172,6 +173,7 @@ namespace Multiplayer
             if (m_Self != System.IntPtr.Zero)
             {
                 HopperStatisticsResponsePlugin.HopperStatisticsResponse_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
         }
     }

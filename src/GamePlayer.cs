@@ -88,6 +88,7 @@ namespace Multiplayer
             if (m_Self != System.IntPtr.Zero)
             {
                 GamePlayerPlugin.GamePlayer_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
         }
     }

@@ -58,6 +58,7 @@ namespace Multiplayer
             if (m_Self != System.IntPtr.Zero)
             {
                 GamePlayerDeviceGroupPlugin.GamePlayerDeviceGroup_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
         }
     }
@@ -224,6 +225,7 @@ namespace Multiplayer
             if (m_Self != System.IntPtr.Zero)
             {
                 GamePlayersChangedEventArgsPlugin.GamePlayersChangedEventArgs_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
         }
     }

@@ -68,6 +68,7 @@ namespace Multiplayer
             if (m_Self != System.IntPtr.Zero)
             {
                 GameSessionReadyEventArgsPlugin.GameSessionReadyEventArgs_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
         }
     }

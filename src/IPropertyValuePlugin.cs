@@ -7,7 +7,7 @@ namespace Multiplayer
 
     /// <summary>
     /// Native getters for a boxed property value. Each getter hands back its result as the declared
-    /// managed type, using the runtime's default marshalling.
+    /// managed type, using the runtime's default marshalling except where noted.
     /// </summary>
     public class IPropertyValuePlugin
     {
@@ -26,7 +26,10 @@ namespace Multiplayer
         [DllImport("Multiplayer", EntryPoint = "IPropertyValue_GetBoolean")]
         public static extern bool IPropertyValue_GetBoolean(IntPtr self);
 
-        [DllImport("Multiplayer", EntryPoint = "IPropertyValue_GetChar16")]
+        /// <summary>
+        /// A UTF-16 code unit, so the char is marshalled as two bytes, not as a one-byte ANSI char.
+        /// </summary>
+        [DllImport("Multiplayer", EntryPoint = "IPropertyValue_GetChar16", CharSet = CharSet.Unicode)]
         public static extern Char IPropertyValue_GetChar16(IntPtr self);
 
         [DllImport("Multiplayer", EntryPoint = "IPropertyValue_GetDouble")]

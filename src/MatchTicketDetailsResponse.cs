@@ -136,6 +136,7 @@ namespace Multiplayer
             if (m_Self != System.IntPtr.Zero)
             {
                 MatchTicketDetailsResponsePlugin.MatchTicketDetailsResponse_Dispose(m_Self);
+                m_Self = System.IntPtr.Zero;
             }
         }
     }

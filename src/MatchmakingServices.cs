@@ -87,6 +87,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 MatchmakingServerPlugin.MatchmakingServer_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }
@@ -216,6 +217,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 MultiplayerActivityDetailsPlugin.MultiplayerActivityDetails_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

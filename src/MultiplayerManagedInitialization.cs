@@ -71,6 +71,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 MultiplayerManagedInitializationPlugin.MultiplayerManagedInitialization_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

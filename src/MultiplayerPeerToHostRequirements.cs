@@ -63,6 +63,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 MultiplayerPeerToHostRequirementsPlugin.MultiplayerPeerToHostRequirements_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

@@ -51,6 +51,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 MultiplayerPeerToPeerRequirementsPlugin.MultiplayerPeerToPeerRequirements_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

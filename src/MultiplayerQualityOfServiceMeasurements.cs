@@ -84,6 +84,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 MultiplayerQualityOfServiceMeasurementsPlugin.MultiplayerQualityOfServiceMeasurements_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

@@ -154,7 +154,10 @@ namespace Multiplayer
         public void Dispose()
         {
             if (m_Self != IntPtr.Zero)
+            {
                 MultiplayerSessionMemberPlugin.MultiplayerSessionMember_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
+            }
         }
     }
 }

@@ -99,7 +99,10 @@ namespace Multiplayer
         {
             // A null handle skips the native call, so an unbound wrapper can be disposed safely.
             if (m_Self != IntPtr.Zero)
+            {
                 MultiplayerSessionPropertiesPlugin.MultiplayerSessionProperties_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
+            }
         }
     }
 }

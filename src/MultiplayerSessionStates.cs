@@ -90,7 +90,10 @@ namespace Multiplayer
         {
             // A null handle skips the native call.
             if (m_Self != IntPtr.Zero)
+            {
                 MultiplayerSessionStatesPlugin.MultiplayerSessionStates_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
+            }
         }
     }
 }

@@ -64,6 +64,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 PartyChatMemberPlugin.PartyChatMember_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

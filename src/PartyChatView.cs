@@ -60,6 +60,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 PartyChatViewPlugin.PartyChatView_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

@@ -74,6 +74,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 PartyMemberPlugin.PartyMember_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

@@ -58,6 +58,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 PartyMemberDeviceGroupPlugin.PartyMemberDeviceGroup_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

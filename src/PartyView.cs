@@ -147,6 +147,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 PartyViewPlugin.PartyView_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

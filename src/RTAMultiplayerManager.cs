@@ -98,8 +98,11 @@ namespace Multiplayer
         /// <param name="SubscriptionsLostCallback">The subscriptions lost event to remove.</param>
         public static void DeregisterBothCallbacks(int userId, OnMultiplayerSessionChangedCallback SessionChangedCallback, OnMultiplayerSubscriptionsLostCallback SubscriptionsLostCallback)
         {
-            // A user with no helper falls through without effect. The list must already exist when
-            // this runs.
+            // A user with no helper, or no list yet, falls through without effect.
+            if (RegisteredEvents == null)
+            {
+                return;
+            }
             for (int RTAmultiplayerManagerIndex = 0; RTAmultiplayerManagerIndex < RegisteredEvents.Count; RTAmultiplayerManagerIndex++)
             {
                 if (RegisteredEvents[RTAmultiplayerManagerIndex].GetUserId() == userId)
@@ -148,7 +151,7 @@ namespace Multiplayer
         /// </summary>
         public static void DeregisterForAllEvents()
         {
-            // Leaves the list empty but allocated, so later registrations reuse it.
+            // Leaves an allocated list empty, so later registrations reuse it.
             Destroy();
         }
         /// <summary>
@@ -219,8 +222,8 @@ namespace Multiplayer
         }
 
         /// <summary>
-        /// Null until Create runs or the first registration happens. It must exist before Destroy
-        /// or DeregisterBothCallbacks is called.
+        /// Null until Create runs or the first registration happens. Destroy and
+        /// DeregisterBothCallbacks do nothing while it is null.
         /// </summary>
         static List<RTAMultiplayerManagerHelper> RegisteredEvents;
 
@@ -238,6 +241,10 @@ namespace Multiplayer
         /// </summary>
         public static void Destroy()
         {
+            if (RegisteredEvents == null)
+            {
+                return;
+            }
             // Loop through each of the RTAMultiplayerManagerHelper entries
             // and disable events and dispose each element.
             foreach(RTAMultiplayerManagerHelper element in RegisteredEvents)
@@ -305,22 +312,23 @@ namespace Multiplayer
                 // A kind that was not requested counts as success. outcome is therefore false only
                 // when a native registration actually failed.
                 bool SCResult = true;
-                // Native registration happens only for the first delegate of a kind. Later
-                // delegates join the managed event under the same token: three session handlers
-                // share one token.
-                if (SessionChangedCallbackCount == 0 && SessionChangedCallback != null)
+                // Native registration happens for the first delegate of a kind, and again while an
+                // earlier one failed and left no token. Later delegates join the managed event
+                // under the same token: three session handlers share one token.
+                if ((SessionChangedCallbackCount == 0 || m_SessionChanged_EventListenerToken == 0) && SessionChangedCallback != null)
                 {
                     // The pointer from GetHandle is what the thunk later turns back into this
                     // helper.
                     m_SessionChanged_EventListenerToken = RTAMultiplayer.RegisterForMultiplayerSessionChangedCallback(m_userId, RTAMultiplayerManager.EventSessionChangedThunk, GetHandle());
-                    // A zero token marks failure. The delegate below is still added and counted.
+                    // A zero token marks failure. The delegate below is still added and counted, and
+                    // the next registration of this kind tries again.
                     if (m_SessionChanged_EventListenerToken == 0)
                     {
                         SCResult = false;
                     }
                 }
                 bool SLResult = true;
-                if (SubscriptionsLostCallbackCount == 0 && SubscriptionsLostCallback != null)
+                if ((SubscriptionsLostCallbackCount == 0 || m_SubscriptionLost_EventListenerToken == 0) && SubscriptionsLostCallback != null)
                 {
                     m_SubscriptionLost_EventListenerToken = RTAMultiplayer.RegisterMultiplayerSubscriptionsLostCallback(m_userId, RTAMultiplayerManager.EventSubscriptionsLostThunk, GetHandle());
                     if (m_SubscriptionLost_EventListenerToken == 0)

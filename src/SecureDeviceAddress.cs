@@ -22,14 +22,14 @@ namespace Multiplayer
         private bool m_Invalid = true;
 
         /// <summary>
-        /// Creates the address of this device. The new handle also replaces the shared local handle
-        /// used by InternalCheckIsLocal.
+        /// Creates the address of this device. The handle is this instance's own; the shared local
+        /// handle used by InternalCheckIsLocal is made apart from it.
         /// </summary>
         public SecureDeviceAddress()
         {
             m_IsLocalSda = true;
             m_Invalid = false;
-            m_internalSda = m_localSda = SecureDeviceAddressPlugin.SecureDeviceAddress_Create();
+            m_internalSda = SecureDeviceAddressPlugin.SecureDeviceAddress_Create();
         }
 
         /// <summary>
@@ -52,12 +52,13 @@ namespace Multiplayer
         }
 
         /// <summary>
-        /// Returns null when native creation fails. IsLocal is cleared because the default
-        /// constructor used above marks the instance local.
+        /// Returns null when native creation fails. The local handle made by the default constructor
+        /// is released first. IsLocal is cleared because that constructor marks the instance local.
         /// </summary>
         public static SecureDeviceAddress CreateDedicatedServerAddress(string hostnameOrAddress)
         {
             SecureDeviceAddress sda = new SecureDeviceAddress();
+            SecureDeviceAddressPlugin.SecureDeviceAddress_Dispose(sda.m_internalSda);
             sda.m_internalSda = SecureDeviceAddressPlugin.SecureDeviceAddress_Create_DedicatedServerAddress(hostnameOrAddress);
             if (sda.m_internalSda == IntPtr.Zero)
             {
@@ -199,7 +200,8 @@ namespace Multiplayer
 
         public override int GetHashCode()
         {
-            return ToString().GetHashCode();
+            // An invalid or disposed address has no string form and hashes to 0.
+            return ToString()?.GetHashCode() ?? 0;
         }
 
         /// <summary>
@@ -215,8 +217,8 @@ namespace Multiplayer
         }
 
         /// <summary>
-        /// Creates the shared local handle the first time it is needed. The flag is only ever set
-        /// here, never cleared.
+        /// Creates the shared local handle the first time it is needed, then sets the flag from the
+        /// compare alone, so a remote handle given to a local instance clears it.
         /// </summary>
         private void InternalCheckIsLocal()
         {
@@ -225,6 +227,7 @@ namespace Multiplayer
                 m_localSda = SecureDeviceAddressPlugin.SecureDeviceAddress_Create();
             }
 
+            m_IsLocalSda = false;
             if (SecureDeviceAddressPlugin.SecureDeviceAddress_Compare(m_localSda, m_internalSda) == 0)
             {
                 m_IsLocalSda = true;

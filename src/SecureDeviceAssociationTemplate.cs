@@ -150,6 +150,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 SecureDeviceAssociationTemplatePlugin.SecureDeviceAssociationTemplate_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

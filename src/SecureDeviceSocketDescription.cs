@@ -111,6 +111,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 SecureDeviceSocketDescriptionPlugin.SecureDeviceSocketDescription_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

@@ -75,7 +75,6 @@ namespace Multiplayer
             }
             if (m_SecureDeviceAssociation != IntPtr.Zero)
             {
-                NetworkingManagerPlugin.CreateAssociationAsyncResult_Dispose(m_SecureDeviceAssociation);
                 SecureDeviceAssociationPlugin.SecureDeviceAssociation_Dispose(m_SecureDeviceAssociation);
                 m_SecureDeviceAssociation = IntPtr.Zero;
             }

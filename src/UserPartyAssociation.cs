@@ -69,6 +69,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 UserPartyAssociationPlugin.UserPartyAssociation_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
     }

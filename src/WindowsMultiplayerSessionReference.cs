@@ -89,6 +89,7 @@ namespace Multiplayer
             if (m_Self != IntPtr.Zero)
             {
                 WindowsMultiplayerSessionReferencePlugin.WindowsMultiplayerSessionReference_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
             }
         }
 
@@ -103,9 +104,9 @@ namespace Multiplayer
 
         public override int GetHashCode() 
         { 
-            return SessionName.GetHashCode() 
-                | ServiceConfigurationId.GetHashCode() 
-                | SessionTemplateName.GetHashCode(); 
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(SessionName) 
+                | StringComparer.CurrentCultureIgnoreCase.GetHashCode(ServiceConfigurationId) 
+                | StringComparer.CurrentCultureIgnoreCase.GetHashCode(SessionTemplateName); 
         } 
 
         /// <summary>

@@ -582,7 +582,7 @@ struct Guid
 EXPORT int32_t IPropertyValue_IsNumericScalar(PropertyValue* self) { return self->type >= 1 && self->type <= 9; }
 EXPORT uint32_t IPropertyValue_Type(PropertyValue* self) { return self->type; }
 EXPORT int32_t IPropertyValue_GetBoolean(PropertyValue* self) { return self->i != 0; }
-EXPORT char IPropertyValue_GetChar16(PropertyValue* self) { return (char)self->i; }
+EXPORT char16_t IPropertyValue_GetChar16(PropertyValue* self) { return (char16_t)self->i; }
 EXPORT double IPropertyValue_GetDouble(PropertyValue* self) { return (double)self->i; }
 EXPORT Guid IPropertyValue_GetGuid(PropertyValue*) { return Guid{}; }
 EXPORT int16_t IPropertyValue_GetInt16(PropertyValue* self) { return (int16_t)self->i; }

@@ -135,7 +135,11 @@ namespace Multiplayer.Tests
         {
             int lost = 0;
             ulong lastChange = 0;
-            RTAMultiplayerManager.RegisterBothCallbacks(22, (hr, user, args) => lastChange = args.ChangeNumber, (hr, user, args) => lost++);
+            RTAMultiplayerManager.OnMultiplayerSessionChangedCallback changed = (hr, user, args) => lastChange = args.ChangeNumber;
+            // Teardown before any registration does nothing.
+            RTAMultiplayerManager.DeregisterMultiplayerSessionChangedCallback(22, changed);
+            RTAMultiplayerManager.DeregisterForAllEvents();
+            RTAMultiplayerManager.RegisterBothCallbacks(22, changed, (hr, user, args) => lost++);
             MultiplayerSession session = SubscribedSession(22);
             RTAMultiplayer_LoseSubscriptions(22);
             Wait.Until(() => lost == 1);

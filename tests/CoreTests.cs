@@ -24,6 +24,7 @@ namespace Multiplayer.Tests
             Assert.Equal("tmpl", windows.SessionTemplateName);
             WindowsMultiplayerSessionReference created = WindowsMultiplayerSessionReference.Create("s", "c", "t");
             Assert.Equal("t", created.SessionTemplateName);
+            Assert.Contains(WindowsMultiplayerSessionReference.Create("S", "C", "T"), new System.Collections.Generic.HashSet<WindowsMultiplayerSessionReference> { created });
         }
 
         [Theory]

@@ -39,6 +39,10 @@ namespace Multiplayer.Tests
             Assert.Equal(-server.CompareTo(local), local.CompareTo(server));
             Assert.NotEqual(0, SecureDeviceAddress.CreateDedicatedServerAddress("münchen.game.test").CompareTo(SecureDeviceAddress.CreateDedicatedServerAddress("mönchen.game.test")));
             Assert.True(new SecureDeviceAddress("not base64!").IsInvalid);
+            Assert.Equal(0, new SecureDeviceAddress("not base64!").GetHashCode());
+            SecureDeviceAddress moved = new SecureDeviceAddress();
+            moved.SetNativePtr(server.GetNativePtr());
+            Assert.False(moved.IsLocal);
             Assert.True(new SecureDeviceAddress(Convert.ToBase64String(new byte[] { 9, 1, 2 })).IsInvalid);
 
             SecureDeviceAssociationTemplateList templates = SecureDeviceAssociationTemplate.Templates;
@@ -167,6 +171,7 @@ namespace Multiplayer.Tests
             QualityOfServiceMeasurement bandwidth = result.GetMeasurement(local.GetNativePtr(), QualityOfServiceMetric.BandwidthDown);
             Assert.Equal(PropertyType.UInt32, bandwidth.MetricValue.Type);
             Assert.True(bandwidth.MetricValue.IsNumericScalar && bandwidth.MetricValue.GetUInt32() > 0);
+            Assert.Equal((char)bandwidth.MetricValue.GetUInt16(), bandwidth.MetricValue.GetChar16());
 
             QualityOfServiceMeasurementList unreachable = result.GetMeasurementsForDevice(unknown.GetNativePtr());
             Assert.Equal(5u, unreachable.Length);
