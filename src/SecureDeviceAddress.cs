@@ -227,11 +227,7 @@ namespace Multiplayer
                 m_localSda = SecureDeviceAddressPlugin.SecureDeviceAddress_Create();
             }
 
-            m_IsLocalSda = false;
-            if (SecureDeviceAddressPlugin.SecureDeviceAddress_Compare(m_localSda, m_internalSda) == 0)
-            {
-                m_IsLocalSda = true;
-            }
+            m_IsLocalSda = SecureDeviceAddressPlugin.SecureDeviceAddress_Compare(m_localSda, m_internalSda) == 0;
         }
     }
 
