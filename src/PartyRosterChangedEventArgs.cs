@@ -1,76 +1,130 @@
-using System;
-using System.Runtime.InteropServices;
-using UnityAOT;
-
 namespace Multiplayer
 {
+    using System;
+    using UnityPlugin;
+    using UnityAOT;
     /// <summary>
-    /// List of member ids added in a roster change. Length and elements are read from the native
-    /// event data in m_Self.
+    /// Wraps native roster-change arguments: added and removed members, added and removed reserved
+    /// members, and the party view.
     /// </summary>
-    public class AddedMembersList : WrappedCachedList<System.String>
+    public class PartyRosterChangedEventArgs : IWrappedObject, IDisposable
     {
-        public AddedMembersList(IntPtr self) : base(self)
+        private IntPtr m_Self;
+
+        private AddedMembersList m_AddedMembers;
+
+        private AddedReservedMembersList m_AddedReservedMembers;
+
+        private PartyView m_PartyView;
+
+        private RemovedMembersList m_RemovedMembers;
+
+        private RemovedReservedMembersList m_RemovedReservedMembers;
+
+        public AddedMembersList AddedMembers
         {
+            get
+            {
+                // Each list is fetched on first access and kept, so repeated reads share one
+                // wrapper. The list pointers are wrapped without a zero check.
+                if (m_AddedMembers == null)
+                {
+                    m_AddedMembers = new AddedMembersList(PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedMembers(m_Self));
+                }
+                return m_AddedMembers;
+            }
+        }
+
+        public AddedReservedMembersList AddedReservedMembers
+        {
+            get
+            {
+                if (m_AddedReservedMembers == null)
+                {
+                    m_AddedReservedMembers = new AddedReservedMembersList(PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedReservedMembers(m_Self));
+                }
+                return m_AddedReservedMembers;
+            }
+        }
+
+        public PartyView PartyView
+        {
+            get
+            {
+                if (m_PartyView == null)
+                {
+                    // A zero pointer yields a null PartyView. Null is not cached, so every later
+                    // read asks native code again until a non-zero pointer arrives.
+                    var ptr = PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_PartyView(m_Self);
+                    if(ptr != IntPtr.Zero)
+                    {
+                        m_PartyView = new PartyView(ptr);
+                    }
+                }
+                return m_PartyView;
+            }
+        }
+
+        public RemovedMembersList RemovedMembers
+        {
+            get
+            {
+                if (m_RemovedMembers == null)
+                {
+                    m_RemovedMembers = new RemovedMembersList(PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_RemovedMembers(m_Self));
+                }
+                return m_RemovedMembers;
+            }
+        }
+
+        public RemovedReservedMembersList RemovedReservedMembers
+        {
+            get
+            {
+                if (m_RemovedReservedMembers == null)
+                {
+                    m_RemovedReservedMembers = new RemovedReservedMembersList(PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_RemovedReservedMembers(m_Self));
+                }
+                return m_RemovedReservedMembers;
+            }
+        }
+
+        public PartyRosterChangedEventArgs(IntPtr self)
+        {
+            SetNativePtr(self);
+        }
+
+        public PartyRosterChangedEventArgs()
+        {
+            m_Self = IntPtr.Zero;
+        }
+
+        public void SetNativePtr(IntPtr self)
+        {
+            m_Self = self;
+        }
+
+        public IntPtr GetNativePtr()
+        {
+            return m_Self;
+        }
+
+        ~PartyRosterChangedEventArgs()
+        {
+            Dispose();
         }
 
         /// <summary>
-        ///     C# Initializes uninitialized.
+        /// Releases only the args pointer. The cached lists and view are separate wrappers with
+        /// their own finalizers.
         /// </summary>
-        public AddedMembersList()
+        public void Dispose()
         {
-        }
-
-        protected override System.String CreateIthElement(Int32 i)
-        {
-            // PtrToStringUni copies the native UTF-16 string and returns null for a zero pointer.
-            return Marshal.PtrToStringUni(PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedMembers_GetAt(m_Self, (uint)i));
-        }
-
-        protected override void SetupLength()
-        {
-            Length = PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedMembers_Length(m_Self);
-        }
-
-        /// <summary>
-        /// Native release for this list's pointer.
-        /// </summary>
-        protected override void DisposeChild()
-        {
-            PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedMembers_Dispose(m_Self);
-        }
-    }
-
-    /// <summary>
-    /// Same as AddedMembersList, but for reserved members.
-    /// </summary>
-    public class AddedReservedMembersList : WrappedCachedList<System.String>
-    {
-        public AddedReservedMembersList(IntPtr self) : base(self)
-        {
-        }
-
-        /// <summary>
-        ///     C# Initializes uninitialized.
-        /// </summary>
-        public AddedReservedMembersList()
-        {
-        }
-
-        protected override System.String CreateIthElement(Int32 i)
-        {
-            // The copy is UTF-16, and a zero pointer gives null.
-            return Marshal.PtrToStringUni(PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedReservedMembers_GetAt(m_Self, (uint)i));
-        }
-
-        protected override void SetupLength()
-        {
-            Length = PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedReservedMembers_Length(m_Self);
-        }
-
-        protected override void DisposeChild()
-        {
-            PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_AddedReservedMembers_Dispose(m_Self);
+            if (m_Self != IntPtr.Zero)
+            {
+                PartyRosterChangedEventArgsPlugin.PartyRosterChangedEventArgs_Dispose(m_Self);
+                m_Self = IntPtr.Zero;
+            }
         }
     }
 }
