@@ -78,7 +78,7 @@ namespace Multiplayer
             // native call boundary.
             try
             {
-                GetObjectAsyncOp<CreateMatchTicketResponse> op = (GetObjectAsyncOp<CreateMatchTicketResponse>)AsyncOp<GetObjectAsyncOp<CreateMatchTicketResponse>>.GetMyObject(userData);
+                GetObjectAsyncOp<CreateMatchTicketResponse> op = AsyncOp<GetObjectAsyncOp<CreateMatchTicketResponse>>.GetMyObject(userData);
                 // A null lookup means no operation is registered for this handle, and then nothing
                 // is completed.
                 if (op != null)
@@ -103,7 +103,7 @@ namespace Multiplayer
         {
             try
             {
-                GetObjectAsyncOp<HopperStatisticsResponse> op = (GetObjectAsyncOp<HopperStatisticsResponse>)AsyncOp<GetObjectAsyncOp<HopperStatisticsResponse>>.GetMyObject(userData);
+                GetObjectAsyncOp<HopperStatisticsResponse> op = AsyncOp<GetObjectAsyncOp<HopperStatisticsResponse>>.GetMyObject(userData);
                 if (op != null)
                 {
                     op.Complete(result, lresult);
@@ -124,7 +124,7 @@ namespace Multiplayer
         {
             try
             {
-                GetObjectAsyncOp<MatchTicketDetailsResponse> op = (GetObjectAsyncOp<MatchTicketDetailsResponse>)AsyncOp<GetObjectAsyncOp<MatchTicketDetailsResponse>>.GetMyObject(userData);
+                GetObjectAsyncOp<MatchTicketDetailsResponse> op = AsyncOp<GetObjectAsyncOp<MatchTicketDetailsResponse>>.GetMyObject(userData);
                 if (op != null)
                 {
                     op.Complete(result, lresult);

@@ -889,7 +889,7 @@ namespace UnityEngine.XboxOne
         /// </summary>
         public override System.Net.SocketAddress Serialize()
         {
-            System.Net.SocketAddress returnVal = null;
+            System.Net.SocketAddress returnVal;
 
             // An endpoint with no native storage serializes to null, not to an address that Create
             // would refuse.
@@ -898,7 +898,7 @@ namespace UnityEngine.XboxOne
             // The family written here is Unspecified, not the InterNetworkV6 reported by
             // AddressFamily. Create requires Unspecified, so the two methods must stay in step.
             // Bytes 0-1 are left to SocketAddress.
-            returnVal = new System.Net.SocketAddress(System.Net.Sockets.AddressFamily.Unspecified, (int)OurPacketSize);
+            returnVal = new System.Net.SocketAddress(System.Net.Sockets.AddressFamily.Unspecified, OurPacketSize);
             returnVal[2] = OurPacketSignature[0];
             returnVal[3] = OurPacketSignature[1];
             returnVal[4] = OurPacketSignature[2];

@@ -36,13 +36,12 @@ namespace Multiplayer
             // Exceptions are logged instead of rethrown, so a failing subscriber never unwinds
             // into the native caller.
             try {
-                var payload = lresult;
                 // Copying the field to a local keeps a concurrent unsubscribe from nulling it
                 // between the check and the call.
                 var handler = m_OnIsPartyChatActiveChanged;
                 if (handler != null)
                 {
-                    handler(payload);
+                    handler(lresult);
                 }
             }
             catch (Exception exception) {
@@ -54,11 +53,10 @@ namespace Multiplayer
         public static void EventIsPartyChatSuppressedChangedThunk(uint result, bool lresult, IntPtr userData)
         { 
             try {
-                var payload = lresult;
                 var handler = m_OnIsPartyChatSuppressedChanged;
                 if (handler != null)
                 {
-                    handler(payload);
+                    handler(lresult);
                 }
             }
             catch (Exception exception) {

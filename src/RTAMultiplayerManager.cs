@@ -348,7 +348,7 @@ namespace Multiplayer
                     OnMultiplayerSubscriptionsLost += SubscriptionsLostCallback;
                     SubscriptionsLostCallbackCount++;
                 }
-                outcome = (SCResult == false || SLResult == false) ? false : true;
+                outcome = SCResult && SLResult;
                 // SCResult and SLResult start true, so this enables unless both requested
                 // registrations failed.
                 if (SCResult == true || SLResult == true)
@@ -395,7 +395,7 @@ namespace Multiplayer
                     SLResult = RTAMultiplayer.UnRegisterMultiplayerSubscriptionsLostCallback(m_userId, m_SubscriptionLost_EventListenerToken);
                     m_SubscriptionLost_EventListenerToken = 0;
                 }
-                return (SCResult == false || SLResult == false) ? false : true;
+                return SCResult && SLResult;
             }
             public bool DeregisterMultiplayerSessionChangedCallback(OnMultiplayerSessionChangedCallback SessionChangedCallback)
             {
