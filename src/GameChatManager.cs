@@ -37,7 +37,7 @@ namespace Multiplayer
         {
             if (m_Statistics == null)
             {
-                m_Statistics = new int[2 * kMaxMessageTypeCount];
+                m_Statistics = new int[(int)ChatPacketType.kMaxChatPacketTypes * kMaxMessageTypeCount];
             }
 
             GameChatManager_GetStats(m_Statistics);

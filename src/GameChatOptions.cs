@@ -103,11 +103,10 @@ namespace Multiplayer
             MaxConnections = 255;
             ChatSessionPeriodOption = ChatSessionPeriod.ChatPeriodOf40Milliseconds;
             AudioThreadPeriodInMilliseconds = 40;
-            // 16 sets only bit 4 of the mask.
-            AudioThreadAffinityMask = 16;
-            AudioThreadPriority = 15;
-            AudioEncodingQuality = 1;
-            DiagnosticsTraceLevel = 0;
+            AudioThreadAffinityMask = (int)XAudioProcessor.XAUDIO2_DEFAULT_PROCESSOR;
+            AudioThreadPriority = (int)ThreadPriorities.THREAD_PRIORITY_TIME_CRITICAL;
+            AudioEncodingQuality = (int)EncodingQuality.Normal;
+            DiagnosticsTraceLevel = (int)GameChatDiagnosticsTraceLevel.Off;
             JitterBufferLowestNeededPacketCount = 0;
             JitterBufferMaxPackets = 20;
             JitterBufferPacketsBeforeRelaxingNeeded = 5;
