@@ -68,10 +68,10 @@ namespace Multiplayer
             }
             // The cached remote address bytes belong to this tunnel. A pointer returned by
             // GetRemoteSocketAddressBytes must not be used after Dispose.
-            if (m_GetRemoteSocketAddressBytes != IntPtr.Zero)
+            if (m_RemoteSocketAddressBytes != IntPtr.Zero)
             {
-                SecureDeviceAssociationPlugin.SecureDeviceAssociation_DisposeRemoteSocketAddressBytes(m_GetRemoteSocketAddressBytes);
-                m_GetRemoteSocketAddressBytes = IntPtr.Zero;
+                SecureDeviceAssociationPlugin.SecureDeviceAssociation_DisposeRemoteSocketAddressBytes(m_RemoteSocketAddressBytes);
+                m_RemoteSocketAddressBytes = IntPtr.Zero;
             }
             if (m_SecureDeviceAssociation != IntPtr.Zero)
             {
@@ -251,11 +251,11 @@ namespace Multiplayer
         /// </summary>
         public IntPtr GetRemoteSocketAddressBytes()
         {
-            if (m_GetRemoteSocketAddressBytes == IntPtr.Zero)
+            if (m_RemoteSocketAddressBytes == IntPtr.Zero)
             {
-                m_GetRemoteSocketAddressBytes = SecureDeviceAssociationPlugin.SecureDeviceAssociation_GetRemoteSocketAddressBytes(m_SecureDeviceAssociation);
+                m_RemoteSocketAddressBytes = SecureDeviceAssociationPlugin.SecureDeviceAssociation_GetRemoteSocketAddressBytes(m_SecureDeviceAssociation);
             }
-            return m_GetRemoteSocketAddressBytes;
+            return m_RemoteSocketAddressBytes;
         }
 
         /*
@@ -303,7 +303,7 @@ namespace Multiplayer
         long m_EventListenerToken;
         GCHandle m_Handle;
         IntPtr m_SecureDeviceAssociation;
-        IntPtr m_GetRemoteSocketAddressBytes;
+        IntPtr m_RemoteSocketAddressBytes;
 
         public IntPtr GetHandle()
         {

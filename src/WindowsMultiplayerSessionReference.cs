@@ -131,12 +131,12 @@ namespace Multiplayer
                 return false; 
             } 
  
-            var kobj = obj as WindowsMultiplayerSessionReference; 
-            if (kobj == null) 
+            var other = obj as WindowsMultiplayerSessionReference; 
+            if (other == null) 
             { 
                 return false; 
             } 
-            return Equals(kobj); 
+            return Equals(other); 
         } 
  
         /// <summary>
