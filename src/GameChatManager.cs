@@ -10,7 +10,7 @@ namespace Multiplayer
     /// </summary>
     public class GameChatManager
     {
-        #region Preformance Counters
+        #region Performance Counters
 
         /// <summary>
         /// No length goes with the buffer, so it must hold every int the native side writes; here

@@ -642,7 +642,7 @@ namespace Multiplayer
         }
     }
 
-    // ome extensions to the MultiplayerSessionReferenceServices
+    // Some extensions to the MultiplayerSessionReferenceServices
     internal class ServicesMultiplayerSessionReference_ExtensionsPlugin
     {
         [System.Runtime.InteropServices.DllImport("Multiplayer", EntryPoint="ServicesMultiplayerSessionReference_ToUriPath")]
@@ -651,7 +651,7 @@ namespace Multiplayer
         [System.Runtime.InteropServices.DllImport("Multiplayer", EntryPoint="ServicesMultiplayerSessionReference_ToUriPath_Dispose")]
         public static extern void ServicesMultiplayerSessionReference_ToUriPath_Dispose(System.IntPtr stringhandle);
     }
-    // ome extensions to the MultiplayerSessionReferenceServices    end
+    // Some extensions to the MultiplayerSessionReferenceServices    end
 
 
 

@@ -297,7 +297,7 @@ namespace Multiplayer
                 if (OnMultiplayerSubscriptionsLost != null)
                 {
                     OnMultiplayerSubscriptionsLost(hResult, m_userId, sub);
-                    // When a subscriptions lost event is recieved from the game core the session must be re-established. 
+                    // When a subscriptions lost event is received from the game core the session must be re-established. 
                     m_SubscriptionsEnabled = false;
                     // EnableEvents skips when the flag is set, so clearing it first forces a fresh
                     // native enable. This happens only when at least one lost handler is attached.
